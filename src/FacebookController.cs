@@ -1,0 +1,10 @@
+using Facebook.Unity;
+using OHM.UnityToolkit.Analytics;
+using UnityEngine;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Achievements;
+using OHM.UnityToolkit.Inventory;
+
+public class FacebookController : MonoBehaviour
+{
+}

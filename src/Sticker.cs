@@ -1,0 +1,61 @@
+using TORVEVIK.UnityToolkit;
+using TORVEVIK.UnityToolkit.Loc;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.Serialization;
+
+public class Sticker : MonoBehaviour
+{
+    [SerializeField]
+    private SpriteRenderer sprite;
+
+    [SerializeField]
+    private int foundLayer;
+
+    [SerializeField]
+    public int radius;
+
+    [SerializeField]
+    private Animator animator;
+
+    [SerializeField]
+    private FX cleanedFx;
+
+    [SerializeField]
+    public StickerCleanedEvent onCleaned = new StickerCleanedEvent();
+
+
+    public string ID { get { return Def.ID; } }
+
+    public bool Cleaned { get; private set; }
+
+    public StickerDefScript Def { get; private set; }
+
+    private CleanableSurface surface;
+
+    public void Setup(StickerDefScript def, CleanableSurface surface)
+    {
+        this.surface = surface;
+        Def = def;
+        Cleaned = false;
+        animator.SetBool("Cleaned", false);
+        sprite.sprite = def.sprite;
+    }
+
+    public void Update()
+    {
+        if(!Cleaned)
+        {
+            if(surface.Cleaned || surface.IsCircleCleaned(transform.position, radius))
+            {
+                Cleaned = true;
+                animator.SetBool("Cleaned", true);
+                onCleaned.Invoke(this);
+
+                FX.TryPlayInstance(cleanedFx, transform);
+            }
+        }
+    }
+
+    public class StickerCleanedEvent : UnityEvent<Sticker> { }
+}

@@ -1,0 +1,8 @@
+using TORVEVIK.UnityToolkit;
+using UnityEngine;
+using UnityEngine.Events;
+
+
+public class UnlockableBuilding : MonoBehaviour
+{
+}
