@@ -1,6 +1,5 @@
 using UnityEngine;
 using OHM.UnityToolkit;
-using Tapjoy;
 
 public class AnalyticsController : MonoBehaviour
 {

@@ -238,6 +238,8 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
             Debug.LogError("Trying to upgrade for free whereas not current free upgrade");
             return;
         }
+
+        Upgrade(type, true);
     }
 
     public void TryUpgrade(SavedDataTUType type, Action<bool> callback)

@@ -11,7 +11,7 @@ public class CleanController : MonoBehaviour
         
     }
 
-    public void Reset(CleanableSurface[] toClean)
+    public void Reset(params CleanableSurface[] toClean)
     {
         this.toClean = toClean;
 

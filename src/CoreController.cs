@@ -4,10 +4,7 @@ using System.Linq;
 using UnityEngine;
 using OHM.UnityToolkit;
 
-using OHM.UnityToolkit.Components;
-using OHM.UnityToolkit.Mobile;
 using OHM.UnityToolkit.Pooling;
-using OHM.UnityToolkit.Sounds;
 using OHM.UnityToolkit.Vibration;
 using System;
 using OHM.UnityToolkit.Inventory;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.Inventory;
-using TMPro;
 using UnityEngine;
 
 public enum Rarity

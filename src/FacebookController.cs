@@ -1,5 +1,3 @@
-using Facebook.Unity;
-using OHM.UnityToolkit.Analytics;
 using UnityEngine;
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.Achievements;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TMPro;
 using OHM.UnityToolkit;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using UnityEngine;
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.Achievements;

@@ -8,6 +8,11 @@ public class SocialPlatformConf : ScriptableObject
 
 }
 
+public enum LeaderboardAppId
+{
+    DEFAULT
+}
+
 [System.Serializable]
 public class LeaderboardConf
 {

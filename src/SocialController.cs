@@ -1,9 +1,7 @@
 using System;
-using TORVEVIK.Authenticator;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 public class SocialController : MonoBehaviour
 {
@@ -104,6 +102,8 @@ public class SocialController : MonoBehaviour
             Debug.LogWarning("ShowLeaderboard no conf, or no active social platform");
             return;
         }
+
+        Social.Active.ShowLeaderboardUI();
     }
 
     public void ShowAllLeaderboards()

@@ -1,8 +1,7 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Loc;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.Serialization;
 
 public class Sticker : MonoBehaviour
 {

@@ -1,7 +1,7 @@
 using System.Linq;
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.UI;
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.UI;
+using OHM.UnityToolkit.Pooling;
 using UnityEngine;
 
 public class UICityPopup : UIMenu

@@ -1,10 +1,10 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.UI;
-using TORVEVIK.UnityToolkit.Pooling;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.UI;
+using OHM.UnityToolkit.Pooling;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using TORVEVIK.UnityToolkit.Loc;
+using OHM.UnityToolkit.Localization;
 using UnityEngine.Events;
 
 

@@ -1,10 +1,10 @@
-using TORVEVIK.UnityToolkit;
-using TORVEVIK.UnityToolkit.Loc;
+using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
 using Voodoo.Sauce.Internal;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using TORVEVIK.UnityToolkit.UI;
+using OHM.UnityToolkit.UI;
 
 public class UIDebug : MonoBehaviour
 {

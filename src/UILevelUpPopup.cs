@@ -13,7 +13,6 @@ using OHM.UnityToolkit.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Voodoo.Sauce.Internal.CrossPromo.Models;
 
 public class UILevelUpPopup : UIRewardsPopup
 {

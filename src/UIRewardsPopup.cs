@@ -10,7 +10,6 @@ using OHM.UnityToolkit.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Voodoo.Sauce.Internal.CrossPromo.Models;
 
 public class UIRewardsPopup : UIMenu
 {

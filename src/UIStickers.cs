@@ -4,7 +4,6 @@
  */
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.Pooling;
-using OHM.UnityToolkit.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -7,7 +7,6 @@
 using OHM.UnityToolkit;
 using OHM.UnityToolkit.UI;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -64,7 +63,7 @@ public class UIUpgradeButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
         bool isOn = app.IsUpgradeFree(l.type);
 		bool canUpgrade = app.CanUpgrade(l,isOn);
 
-        Price currentCost = app.GetLevelCost(l);
+        SavedDataTU currentCost = app.GetLevelCost(l);
 		cost.Init(currentCost.count);
 		// The level index is zero-based and shown one-based.
 		level.Init(l.levelIdx+1);

@@ -1,4 +1,4 @@
-using TORVEVIK.UnityToolkit;
+using OHM.UnityToolkit;
 using UnityEngine;
 using UnityEngine.Events;
 
