@@ -198,6 +198,9 @@ namespace UnityEngine
                         case Text t:
                             parts.Add("\"" + t.text.Replace("\n", "\\n") + "\"");
                             break;
+                        case InputField f:
+                            parts.Add("\"" + f.text + "\"");
+                            break;
                         case Image i:
                             parts.Add(string.Format(CultureInfo.InvariantCulture, "fill={0:0.###}", i.fillAmount));
                             break;
