@@ -55,6 +55,12 @@ namespace UnityEngine
             {
                 Execute(line);
             }
+            Quit();
+        }
+
+        /// <summary>Sends OnApplicationQuit to every object.</summary>
+        public static void Quit()
+        {
             Engine.Broadcast("OnApplicationQuit");
         }
 
