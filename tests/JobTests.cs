@@ -24,14 +24,14 @@ public class JobTests : GameTest
     [Fact]
     public void Job02_SwipingCleansTheWallAndACleanWallPaysAndMovesOn()
     {
+        int stickerRewards = 0;
+        App.coreGame.onStickerCleaned.AddListener(s => stickerRewards += s.Def.rewards);
         Do("swipe 100 1500 300 1500");
         Assert.Equal(0f, Wall.CleanRatio);
 
         Do("swipe 400 960 680 960");
         Assert.InRange(Wall.CleanRatio, 0.1f, 0.2f);
 
-        int stickerRewards = 0;
-        App.coreGame.onStickerCleaned.AddListener(s => stickerRewards += s.Def.rewards);
         var first = Wall;
         CleanWall();
 

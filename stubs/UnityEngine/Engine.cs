@@ -291,15 +291,8 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Instantiate<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
-            if (original is ScriptableObject)
-            {
-                var copy = (T)Activator.CreateInstance(original.GetType(), true);
-                Serializer.CopyFields(original, copy, new Dictionary<Object, Object>());
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var source = original is Component comp ? comp.gameObject : (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>();
             var clone = CloneObject(source, map);
@@ -316,10 +309,6 @@ namespace UnityEngine
             if (position.HasValue)
             {
                 clone.transform.position = position.Value;
-            }
-            else if (worldPositionStays)
-            {
-                clone.transform.position = source.transform.position;
             }
             if (rotation.HasValue)
             {

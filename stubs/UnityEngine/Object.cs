@@ -69,29 +69,14 @@ namespace UnityEngine
             Engine.Destroy(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Engine.Instantiate(original, null, false, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return Engine.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return Engine.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return Engine.Instantiate(original, null, true, position, rotation);
+            return Engine.Instantiate(original, parent, null, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return Engine.Instantiate(original, parent, true, position, rotation);
+            return Engine.Instantiate(original, parent, position, rotation);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -124,10 +109,6 @@ namespace UnityEngine
         public bool activeInHierarchy
         {
             get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-        }
-
-        public GameObject() : this("New Game Object")
-        {
         }
 
         public GameObject(string name, params Type[] components)
@@ -259,11 +240,6 @@ namespace UnityEngine
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.SendMessage(methodName, options);
-        }
     }
 
     public class Behaviour : Component
@@ -330,12 +306,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return localRotation; }
-            set { localRotation = value; }
         }
 
         public Transform parent

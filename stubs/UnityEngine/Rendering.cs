@@ -128,7 +128,6 @@ namespace UnityEngine
         public List<AnimatorClipEvent> clipEvents = new List<AnimatorClipEvent>();
 
         internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        internal readonly List<string> triggers = new List<string>();
 
         public void AddClipEvent(string trigger, string function)
         {
@@ -144,7 +143,6 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             foreach (var e in clipEvents.ToArray())
             {
                 if (e.trigger == name)

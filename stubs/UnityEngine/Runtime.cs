@@ -51,8 +51,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
-        WindowsEditor,
         IPhonePlayer,
         Android
     }
