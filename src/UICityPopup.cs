@@ -66,7 +66,7 @@ public class UICityPopup : UIMenu
 
 
         lockedFront.SetActive(!unlocked);
-        locekdLevel.Init(appController.GetSurfaceUnlockLevel(surface));
+        locekdLevel.Init(appController.GetSurfaceUnlockLevel(surface) + 1);
 
         foreach (Transform obj in stickersCont) {
             Destroy(obj.gameObject);

@@ -197,7 +197,7 @@ public class JobTests : GameTest
 
         Do("click Prev", "click Prev");
         Assert.Equal("\"????\"", Shown("Canvas/CityPopup/CityName"));
-        Assert.Equal("\"3\"", Shown("Canvas/CityPopup/Locked/LockedLevel"));
+        Assert.Equal("\"4\"", Shown("Canvas/CityPopup/Locked/LockedLevel"));
 
         Do("click Close");
         Assert.Null(Shown("Canvas/CityPopup/CityName"));

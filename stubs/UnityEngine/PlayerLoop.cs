@@ -213,8 +213,8 @@ namespace UnityEngine
                         case Toggle t:
                             parts.Add(t.isOn ? "[x]" : "[ ]");
                             break;
-                        case Animator a when a.parameters.Count > 0:
-                            parts.Add(string.Join(" ", a.parameters.Select(p => p.Key + "=" + p.Value)));
+                        case Animator a when a.parameters.Count + a.triggers.Count > 0:
+                            parts.Add(string.Join(" ", a.parameters.Select(p => p.Key + "=" + p.Value).Concat(a.triggers.Select(t => t + "!"))));
                             break;
                         case SpriteRenderer r when r.sprite != null:
                             parts.Add("sprite=" + r.sprite.name);

@@ -128,6 +128,7 @@ namespace UnityEngine
         public List<AnimatorClipEvent> clipEvents = new List<AnimatorClipEvent>();
 
         internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        internal readonly List<string> triggers = new List<string>();
 
         public void AddClipEvent(string trigger, string function)
         {
@@ -143,6 +144,8 @@ namespace UnityEngine
 
         public void SetTrigger(string name)
         {
+            triggers.Remove(name);
+            triggers.Add(name);
             foreach (var e in clipEvents.ToArray())
             {
                 if (e.trigger == name)
