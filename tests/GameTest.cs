@@ -39,12 +39,14 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        var errors = output.ToString().Split('\n').Where(l => l.StartsWith("Error")).ToArray();
         PlayerLoop.Reset();
         PlayerLoop.Output = Console.Out;
         if (Directory.Exists(dataPath))
         {
             Directory.Delete(dataPath, true);
         }
+        Assert.Empty(errors);
     }
 
     protected void Do(params string[] commands)

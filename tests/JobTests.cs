@@ -327,12 +327,18 @@ public class JobTests : GameTest
         Assert.Single(output.ToString().Split('\n'), l => l.StartsWith("Ad: interstitial"));
 
         Restart();
-        Do("click DebugToggle", "click Ads_60_60_999", "click TestIdle", "click DebugToggle", "resume", "wait 41");
+        Debug("Ads_60_60_999");
+        Do("wait 41");
+        CleanWall();
+        Assert.DoesNotContain("Ad: interstitial", output.ToString());
+
+        Debug("TestIdle");
+        Do("resume", "wait 20");
         Assert.NotNull(Shown("Canvas/RewardsPopup/Currency"));
         CleanWall();
         Assert.DoesNotContain("Ad: interstitial", output.ToString());
 
-        Do("click Collect", "wait 20");
+        Do("click Collect");
         CleanWall();
         Assert.Contains("Ad: interstitial", output.ToString());
     }
