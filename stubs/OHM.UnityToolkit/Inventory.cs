@@ -56,7 +56,6 @@ namespace OHM.UnityToolkit.Inventory
     [Serializable]
     public class TransactionUnitList<T>
     {
-        public List<T> units = new List<T>();
     }
 
     [Serializable]

@@ -233,7 +233,7 @@ namespace UnityEngine
         }
 
         /// <summary>The share of a mask's pixels that are still opaque (dirty).</summary>
-        public static float DirtyShare(Sprite mask)
+        static float DirtyShare(Sprite mask)
         {
             var pixels = mask.texture.GetPixels32();
             return pixels.Count(p => p.a > 0) / (float)pixels.Length;
