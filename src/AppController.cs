@@ -481,7 +481,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         {
             if (success && !PendingLevelUp.doubled)
             {
-                PendingLevelUp.rewards.count *= 2;
+                PendingLevelUp.rewards = new SavedDataTU(PendingLevelUp.rewards.type, PendingLevelUp.rewards.count * 2);
                 PendingLevelUp.doubled = true;
             }
             cb(success);

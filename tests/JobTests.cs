@@ -255,9 +255,9 @@ public class JobTests : GameTest
         Assert.EndsWith("A/B Cohort : Ads_60_60_999\"", Shown("Canvas/Debug/Infos"));
 
         Do("type BgHex #FF0000");
-        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(Camera.main.backgroundColor));
+        Assert.Equal("camera size=9.6 bg=#FF0000", Shown("Main Camera"));
         Do("type BgHex #GG0000");
-        Assert.Equal("FF0000", ColorUtility.ToHtmlStringRGB(Camera.main.backgroundColor));
+        Assert.Equal("camera size=9.6 bg=#FF0000", Shown("Main Camera"));
 
         Do("click ToggleFingerTracking", "click ToggleToggleVisible", "click ToggleUi");
         Assert.Null(Shown("Canvas/CoreGame/Currency"));
@@ -310,8 +310,10 @@ public class JobTests : GameTest
         var found = Saved.foundStickers.ToArray();
 
         Restart();
+        Do("wait 1");
 
         Assert.Equal(currency, Currency);
+        Assert.Equal($"\"{currency}\"", Shown("Canvas/CoreGame/Currency"));
         Assert.Equal(1, App.coreGame.CurrentSectionIdx);
         Assert.Equal(1, Count(SavedDataTUType.SECTION_REWARDS_LEVEL));
         Assert.Equal(found, Saved.foundStickers);

@@ -95,5 +95,24 @@ public class RuleTests : GameTest
         Assert.True(VoodooSauce.IsPremium());
         Assert.Null(Shown("Canvas/CoreGame/TopButtons/NoAds"));
         Assert.Contains("Ad: banner hidden", output.ToString());
+
+        Do("click Close", "wait 41");
+        CleanWall();
+        Assert.DoesNotContain("Ad: interstitial", output.ToString());
+        Restart();
+        Assert.DoesNotContain("Ad: banner shown", output.ToString());
+    }
+
+    [Fact]
+    public void ADoubledLevelUpRewardLeavesTheNextRewardsAsTheyWere()
+    {
+        Debug("NextLevel", "CanLevelUp");
+        Do("click LevelUp", "wait 1", "click Double", "wait 1");
+        Assert.Equal(300, Currency);
+
+        Debug("CanLevelUp");
+        Do("click LevelUp", "wait 1");
+
+        Assert.Equal(200, App.PendingLevelUp.rewards.count);
     }
 }

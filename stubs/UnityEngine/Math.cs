@@ -239,16 +239,22 @@ namespace UnityEngine
             return string.Format("{0:X2}{1:X2}{2:X2}", c(color.r), c(color.g), c(color.b));
         }
 
-        /// <summary>Reads "#RRGGBB"; anything else fails.</summary>
+        /// <summary>Reads "#RGB", "#RGBA", "#RRGGBB" or "#RRGGBBAA"; anything else fails.</summary>
         public static bool TryParseHtmlString(string htmlString, out Color color)
         {
             color = new Color(0, 0, 0, 1);
-            if (htmlString == null || htmlString.Length != 7 || htmlString[0] != '#'
-                || !int.TryParse(htmlString.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out int rgb))
+            var hex = htmlString != null && htmlString.StartsWith('#') ? htmlString.Substring(1) : "";
+            if (hex.Length == 3 || hex.Length == 4)
+            {
+                hex = string.Concat(Array.ConvertAll(hex.ToCharArray(), h => new string(h, 2)));
+            }
+            if ((hex.Length != 6 && hex.Length != 8)
+                || !uint.TryParse(hex, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out uint rgba))
             {
                 return false;
             }
-            color = new Color(((rgb >> 16) & 255) / 255f, ((rgb >> 8) & 255) / 255f, (rgb & 255) / 255f, 1f);
+            rgba = hex.Length == 6 ? rgba << 8 | 255 : rgba;
+            color = new Color((rgba >> 24) / 255f, ((rgba >> 16) & 255) / 255f, ((rgba >> 8) & 255) / 255f, (rgba & 255) / 255f);
             return true;
         }
     }

@@ -216,6 +216,9 @@ namespace UnityEngine
                         case Animator a when a.parameters.Count + a.triggers.Count > 0:
                             parts.Add(string.Join(" ", a.parameters.Select(p => p.Key + "=" + p.Value).Concat(a.triggers.Select(t => t + "!"))));
                             break;
+                        case Camera cam:
+                            parts.Add(string.Format(CultureInfo.InvariantCulture, "camera size={0:0.##} bg={1}", cam.orthographicSize, cam.backgroundColor));
+                            break;
                         case SpriteRenderer r when r.sprite != null:
                             parts.Add("sprite=" + r.sprite.name);
                             break;

@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             get
             {
-                return dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WallClean");
+                return dataPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "WallClean");
             }
             set
             {

@@ -70,7 +70,9 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public float fillAmount = 1f;
+        [SerializeField] float fill = 1f;
+
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
     public class Text : MonoBehaviour

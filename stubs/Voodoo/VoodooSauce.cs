@@ -80,10 +80,10 @@ public static class VoodooSauce
         maxInterstitials = maxPerSession;
     }
 
-    /// <summary>Shows an interstitial once the first delay and the delay since the last one have passed.</summary>
+    /// <summary>Shows an interstitial, unless premium, once the first delay and the delay since the last one have passed.</summary>
     public static void ShowInterstitial(Action onClosed)
     {
-        if (Time.time >= firstDelay && (lastInterstitial < 0f || Time.time - lastInterstitial >= delayBetween) && interstitials < maxInterstitials)
+        if (!IsPremium() && Time.time >= firstDelay && (lastInterstitial < 0f || Time.time - lastInterstitial >= delayBetween) && interstitials < maxInterstitials)
         {
             lastInterstitial = Time.time;
             interstitials++;
@@ -94,7 +94,8 @@ public static class VoodooSauce
 
     public static void ShowBanner()
     {
-        Debug.Log("Ad: banner shown");
+        if (!IsPremium())
+            Debug.Log("Ad: banner shown");
     }
 
     public static void HideBanner()
