@@ -125,18 +125,7 @@ namespace UnityEngine
             {
                 return;
             }
-            var list = new List<MonoBehaviour>();
-            Collect(go, false, o =>
-            {
-                foreach (var c in o.components)
-                {
-                    if (c is MonoBehaviour mb)
-                    {
-                        list.Add(mb);
-                    }
-                }
-            });
-            foreach (var mb in list)
+            foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true))
             {
                 if (after)
                 {
@@ -216,7 +205,6 @@ namespace UnityEngine
                 var method = frame?.GetMethod();
                 var place = method == null ? "?" : method.DeclaringType?.Name + "." + method.Name;
                 PlayerLoop.Output.WriteLine("Error: " + e.GetType().Name + ": " + e.Message + " at " + place);
-                PlayerLoop.Errors++;
             }
         }
 
@@ -314,18 +302,7 @@ namespace UnityEngine
             {
                 clone.transform.localRotation = rotation.Value;
             }
-            var added = new List<MonoBehaviour>();
-            Collect(clone, true, o =>
-            {
-                foreach (var c in o.components)
-                {
-                    if (c is MonoBehaviour mb)
-                    {
-                        added.Add(mb);
-                    }
-                }
-            });
-            behaviours.AddRange(added);
+            behaviours.AddRange(clone.GetComponentsInChildren<MonoBehaviour>(true));
             if (loaded && clone.activeInHierarchy)
             {
                 HierarchyMaybeChanged(clone, false);

@@ -16,9 +16,6 @@ namespace UnityEngine
     {
         public static TextWriter Output { get; set; } = Console.Out;
 
-        /// <summary>Script exceptions printed since the last reset.</summary>
-        public static int Errors { get; internal set; }
-
         /// <summary>Raised by Reset so that the other stand-ins clear their static state too.</summary>
         public static event Action Resetting;
 
@@ -30,7 +27,6 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Unload();
             Social.Active = new SocialPlatforms.Local();
-            Errors = 0;
             Resetting?.Invoke();
         }
 

@@ -90,7 +90,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -115,23 +114,21 @@ namespace UnityEngine
             store = null;
         }
 
-        public static void Save()
+        static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Data));
         }
 
         public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Data.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 
-        public static void SetInt(string key, int value) { DeleteKey(key); Data.ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { DeleteKey(key); Data.floats[key] = value; Save(); }
-        public static void SetString(string key, string value) { DeleteKey(key); Data.strings[key] = value; Save(); }
+        public static void SetInt(string key, int value) { Data.strings.Remove(key); Data.ints[key] = value; Save(); }
+        public static void SetString(string key, string value) { Data.ints.Remove(key); Data.strings[key] = value; Save(); }
 
         public static bool HasKey(string key)
         {
-            return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
+            return Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
         }
 
         public static void DeleteKey(string key)
@@ -139,7 +136,6 @@ namespace UnityEngine
             if (HasKey(key))
             {
                 Data.ints.Remove(key);
-                Data.floats.Remove(key);
                 Data.strings.Remove(key);
                 Save();
             }

@@ -48,6 +48,24 @@ namespace UnityEngine
             return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
         }
 
+        /// <summary>A new array or List of type t holding the count items given.</summary>
+        static IList NewList(Type t, int count, Func<int, object> item)
+        {
+            IList list = t.IsArray ? Array.CreateInstance(t.GetElementType(), count) : (IList)Activator.CreateInstance(t);
+            for (int i = 0; i < count; i++)
+            {
+                if (t.IsArray)
+                {
+                    list[i] = item(i);
+                }
+                else
+                {
+                    list.Add(item(i));
+                }
+            }
+            return list;
+        }
+
         static bool IsPlainSerializable(Type t)
         {
             return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute), false);
@@ -119,20 +137,11 @@ namespace UnityEngine
             if (IsList(t))
             {
                 var source = (IList)value;
-                IList list = t.IsArray ? Array.CreateInstance(t.GetElementType(), source.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < source.Count; i++)
+                return NewList(t, source.Count, i =>
                 {
                     var item = Copy(source[i], map);
-                    if (t.IsArray)
-                    {
-                        list[i] = item == Skip ? null : item;
-                    }
-                    else
-                    {
-                        list.Add(item == Skip ? null : item);
-                    }
-                }
-                return list;
+                    return item == Skip ? null : item;
+                });
             }
             if (IsPlainSerializable(t))
             {
@@ -204,21 +213,7 @@ namespace UnityEngine
             }
             if (node is JsonArray array)
             {
-                var elementType = ElementType(t);
-                IList list = t.IsArray ? Array.CreateInstance(elementType, array.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < array.Count; i++)
-                {
-                    var item = FromNode(array[i], elementType, null);
-                    if (t.IsArray)
-                    {
-                        list[i] = item;
-                    }
-                    else
-                    {
-                        list.Add(item);
-                    }
-                }
-                return list;
+                return NewList(t, array.Count, i => FromNode(array[i], ElementType(t), null));
             }
             var target = existing ?? Create(t);
             Overwrite((JsonObject)node, target);

@@ -21,8 +21,6 @@ namespace UnityEngine.Events
         readonly List<TAction> listeners = new List<TAction>();
 
         public void AddListener(TAction call) { listeners.Add(call); }
-        public void RemoveListener(TAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         protected TAction[] Calls() { return listeners.ToArray(); }
     }
