@@ -62,6 +62,11 @@ public class CleanableSurface : MonoBehaviour
         Height = dirtSprite.sprite.texture.height;
         var total = Width * Height;
 
+        if (tex != null)
+        {
+            Destroy(tex);
+            Destroy(sprite);
+        }
         tex = new Texture2D(Width, Height, TextureFormat.Alpha8, false);
 
         cleanState = new BitArray(total, false);
@@ -304,7 +309,7 @@ public class CleanableSurface : MonoBehaviour
     {
         WorlToPixel(center, out int px, out int py);
         var maxDist = radius * radius;
-        var hr = radius / 2;
+        var hr = radius;
         var count = 0;
         var dirtyCount = 0;
 

@@ -113,7 +113,7 @@ public class CoreController : MonoBehaviour
 	{
 		foreach (var a in autoCleaners)
 		{
-			Destroy(a.gameObject);
+			PoolsManager.ReleaseObject(a.gameObject);
 		}
 		autoCleaners.Clear();
 	}
@@ -413,6 +413,7 @@ public class CoreController : MonoBehaviour
 		{
 			StopCoroutine(this.sectionTransitionCoroutine);
 			this.sectionTransitionCoroutine = null;
+			this.inTransition = false;
 		}
 
 		Clean();

@@ -64,6 +64,10 @@ public class SocialController : MonoBehaviour
     {
         Debug.Log("Social auth result " + success);
         OnAuthChanged.Invoke();
+        if (success)
+        {
+            Social.Active.LoadAchievements(LoadAchievementsCallback);
+        }
     }
 
     public void Logout()

@@ -152,18 +152,14 @@ public class UILevelUpPopup : UIRewardsPopup
 
     void InitStickers(SurfaceDef surface)
     {
-        // No unlocked surface means there are no stickers to list; the sticker row is left
-        // untouched.
-        if (surface == null)
-            return;
-
+        // No unlocked surface means there are no stickers to list; the sticker row is emptied.
         if (stickersCont == null)
         {
             //Previous pack doens't count stickers
             return;
         }
 
-        var newStickers = surface.stickers;
+        var newStickers = surface == null ? new List<StickerDefScript>() : surface.stickers;
         int newStickersCount = newStickers.Count;
 
         SetUnlockedCount(this.newStickers,newStickersCount);

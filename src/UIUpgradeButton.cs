@@ -90,7 +90,10 @@ public class UIUpgradeButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
 	public void SetLocked(bool locked)
 	{
-		animator.SetBool("locked", locked);
+		if (animator != null)
+		{
+			animator.SetBool("locked", locked);
+		}
 	}
 
 	public void OnPointerDown(PointerEventData eventData)

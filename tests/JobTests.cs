@@ -122,6 +122,7 @@ public class JobTests : GameTest
         Assert.Equal("\"3\"", Shown("Canvas/LevelUpPopup/LevelAfter"));
         Assert.Equal("\"150\"", Shown("Canvas/LevelUpPopup/Currency"));
         Assert.Null(Shown("Canvas/LevelUpPopup/NewSurfaces/Count"));
+        Assert.Null(Shown("Canvas/LevelUpPopup/NewStickers/Count"));
 
         Do("click Double", "wait 1");
 
@@ -242,6 +243,9 @@ public class JobTests : GameTest
         Do("click Leaderboard");
 
         Assert.Contains("Leaderboard: no score", output.ToString());
+
+        App.socialController.ReportAchievement("first_wall", 100);
+        Assert.Equal(100, ((Local)Social.Active).Progress["first_wall"]);
     }
 
     [Fact]

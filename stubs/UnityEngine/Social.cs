@@ -1,6 +1,7 @@
 // Stand-in for Unity's social API (UnityEngine.Social, UnityEngine.SocialPlatforms): a local
 // platform in place of the sign-in and leaderboard services. Authentication succeeds, reported
-// scores and progress are kept, and the leaderboard and achievements UIs print what is kept.
+// scores and progress are kept, loading achievements gives the progress kept, and the leaderboard
+// and achievements UIs print what is kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -24,6 +25,7 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(ILocalUser user, Action<bool> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
         void ShowLeaderboardUI();
         void ShowAchievementsUI();
     }
@@ -33,6 +35,12 @@ namespace UnityEngine.SocialPlatforms
         class User : ILocalUser
         {
             public bool authenticated { get; set; }
+        }
+
+        class Achievement : IAchievement
+        {
+            public string id { get; set; }
+            public double percentCompleted { get; set; }
         }
 
         readonly User user = new User();
@@ -58,6 +66,16 @@ namespace UnityEngine.SocialPlatforms
         {
             Progress[achievementID] = progress;
             callback(true);
+        }
+
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            var achievements = new List<IAchievement>();
+            foreach (var p in Progress)
+            {
+                achievements.Add(new Achievement { id = p.Key, percentCompleted = p.Value });
+            }
+            callback(achievements.ToArray());
         }
 
         public void ShowLeaderboardUI()
