@@ -4,6 +4,7 @@
 // and achievements UIs print what is kept.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
@@ -70,12 +71,7 @@ namespace UnityEngine.SocialPlatforms
 
         public void LoadAchievements(Action<IAchievement[]> callback)
         {
-            var achievements = new List<IAchievement>();
-            foreach (var p in Progress)
-            {
-                achievements.Add(new Achievement { id = p.Key, percentCompleted = p.Value });
-            }
-            callback(achievements.ToArray());
+            callback(Progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
         }
 
         public void ShowLeaderboardUI()
