@@ -101,7 +101,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
 
         coreGame.onSectionCleaned.AddListener(OnSectionCleaned);
         coreGame.onStickerCleaned.AddListener(OnStickerCleaned);
-        coreGame.onTranstionCleaned.AddListener(OnTransitionCleaned);
+        coreGame.onTransitionCleaned.AddListener(OnTransitionCleaned);
     }
 
     public void Reset()

@@ -130,7 +130,7 @@ public class AutoCleaner : Cleaner {
 
         if (currentlyCleaning != null) {
 
-            if (currentlyCleaning.FindNearrestNonEmptyPixel(tx, ty, out tx, out ty, 20) || currentlyCleaning.GetFirstNonEmptyPixel(out tx,out ty)) {
+            if (currentlyCleaning.FindNearestNonEmptyPixel(tx, ty, out tx, out ty, 20) || currentlyCleaning.GetFirstNonEmptyPixel(out tx,out ty)) {
                 target = currentlyCleaning.PixelToWorldPos(tx, ty) + new Vector2(width / PPU * 0.5f, height / PPU * 0.5f);
             }
         }
@@ -157,7 +157,7 @@ public class AutoCleaner : Cleaner {
                     emptyCleanTime+=Time.deltaTime;
                     if(emptyCleanTime>maxEmptyCleanTime){
                         //If we havent seen traces for too long, just test if there are some traces left
-                        currentlyCleaning.WorlToPixel(pos, out var px, out var py);
+                        currentlyCleaning.WorldToPixel(pos, out var px, out var py);
                         
                         var sign = ty>py ? 1:-1;
                         var testH=height/2;

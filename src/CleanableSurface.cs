@@ -126,7 +126,7 @@ public class CleanableSurface : MonoBehaviour
 
     public bool Contains(Vector3 pos, float width, float height)
     {
-        WorlToPixel(pos, out int px, out int py);
+        WorldToPixel(pos, out int px, out int py);
 
         var hw = (int)(width * 0.5f);
         var hh = (int)(height * 0.5f);
@@ -142,7 +142,7 @@ public class CleanableSurface : MonoBehaviour
         return pos;
     }
 
-    public void WorlToPixel(Vector2 world, out int px, out int py)
+    public void WorldToPixel(Vector2 world, out int px, out int py)
     {
         world.x -= transform.position.x;
         world.y -= transform.position.y;
@@ -224,7 +224,7 @@ public class CleanableSurface : MonoBehaviour
         return false;
     }
 
-    public bool FindNearrestNonEmptyPixel(int sx, int sy, out int foundX, out int foundY, int maxRadius)
+    public bool FindNearestNonEmptyPixel(int sx, int sy, out int foundX, out int foundY, int maxRadius)
     {
         var bestDistance = float.MaxValue;
         var foundClean = false;
@@ -268,7 +268,7 @@ public class CleanableSurface : MonoBehaviour
         {
             var hw = (int)(width * 0.5f);
             var hh = (int)(height * 0.5f);
-            WorlToPixel(pos, out int px, out int py);
+            WorldToPixel(pos, out int px, out int py);
 
             var maxDist = hh * hh;
 
@@ -307,7 +307,7 @@ public class CleanableSurface : MonoBehaviour
     }
     public bool IsCircleCleaned(Vector3 center, int radius)
     {
-        WorlToPixel(center, out int px, out int py);
+        WorldToPixel(center, out int px, out int py);
         var maxDist = radius * radius;
         var hr = radius;
         var count = 0;

@@ -44,7 +44,7 @@ public class CoreController : MonoBehaviour
 	// ----- Events -----
 	[HideInInspector] public UnityEvent onSectionCleaned;
 	[HideInInspector] public UnityEvent onSectionStart;
-	[HideInInspector] public UnityEvent onTranstionCleaned;
+	[HideInInspector] public UnityEvent onTransitionCleaned;
 	[HideInInspector] public Sticker.StickerCleanedEvent onStickerCleaned = new Sticker.StickerCleanedEvent();
 
 	// Debug
@@ -447,7 +447,7 @@ public class CoreController : MonoBehaviour
 		newSurface.onCleaned.AddListener(delegate
 		{
 			levelUnlockHandCleaner.gameObject.SetActive(false);
-			onTranstionCleaned.Invoke();
+			onTransitionCleaned.Invoke();
 		});
 	}
 

@@ -206,7 +206,7 @@ public class CoreGameDef : ScriptableObject
         return all.Except(allBefore).ToList();
     }
 
-    public int GetRarityWeigth(Rarity r)
+    public int GetRarityWeight(Rarity r)
     {
         var elem = rarity.Find(e => e.element == r);
 

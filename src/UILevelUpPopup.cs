@@ -48,7 +48,7 @@ public class UILevelUpPopup : UIRewardsPopup
         base.OnSetup();
         // Listened to for the popup's whole lifetime; OnTransitionCleaned acts only when the
         // scratch-ticket mode is on.
-        appController.coreGame.onTranstionCleaned.AddListener(OnTransitionCleaned);
+        appController.coreGame.onTransitionCleaned.AddListener(OnTransitionCleaned);
     }
 
     private void OnTransitionCleaned()
