@@ -562,11 +562,11 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
     void UpdateIdle()
     {
         var levelsHandler = CurrentLevelsHandler;
-        var envConf = new IdleConf();
-        envConf.minIdleDurationSeconds = coreGame.def.minIdleDurationSeconds;
-        envConf.maxIdleDurationSeconds = coreGame.def.maxIdleDurationSeconds;
-        envConf.rewardsPerMinute = levelsHandler.GetTypedLevel<UpgradableFloat>(coreGame.def.idleLevels).levelDef.value;
-        idleController.SetConf(envConf);
+        var idleConf = new IdleConf();
+        idleConf.minIdleDurationSeconds = coreGame.def.minIdleDurationSeconds;
+        idleConf.maxIdleDurationSeconds = coreGame.def.maxIdleDurationSeconds;
+        idleConf.rewardsPerMinute = levelsHandler.GetTypedLevel<UpgradableFloat>(coreGame.def.idleLevels).levelDef.value;
+        idleController.SetConf(idleConf);
     }
 
     public bool CanDoubleIdle()
@@ -586,10 +586,10 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
         });
     }
 
-    void OnIdleRewards(SavedDataTU arg0)
+    void OnIdleRewards(SavedDataTU rewards)
     {
         onCurrenciesChanged.Invoke();
-        onGainCurrency.Invoke(arg0.count, null);
+        onGainCurrency.Invoke(rewards.count, null);
     }
 
     public void ResetData()

@@ -311,7 +311,7 @@ public class CleanableSurface : MonoBehaviour
         var maxDist = radius * radius;
         var hr = radius;
         var count = 0;
-        var dirtyCount = 0;
+        var cleanCount = 0;
 
         for (int ty = py - hr; ty <= py + hr; ++ty)
         {
@@ -333,13 +333,13 @@ public class CleanableSurface : MonoBehaviour
                     ++count;
                     if (IsPixelClean(tx, ty))
                     {
-                        ++dirtyCount;
+                        ++cleanCount;
                     }
                 }
             }
         }
 
-        var ratio = dirtyCount / (float)count;
+        var ratio = cleanCount / (float)count;
 
         return ratio >= fullCleanPercent;
     }

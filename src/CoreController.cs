@@ -245,8 +245,8 @@ public class CoreController : MonoBehaviour
 
 	private CleanableSurface CreateSection(int index)
 	{
-		var surfacesExceptPrevs = def.GetAllSurfacesUpToLevel(CurrentLevelIdx);
-		var surface = surfacesExceptPrevs[random.ListIndex(surfacesExceptPrevs)];
+		var unlockedSurfaces = def.GetAllSurfacesUpToLevel(CurrentLevelIdx);
+		var surface = unlockedSurfaces[random.ListIndex(unlockedSurfaces)];
 
 		var stickerCount = RandomPoolUtils.DrawElementFromPool<StickersCountElem, int>(random, def.stickersCount);
 
@@ -291,15 +291,15 @@ public class CoreController : MonoBehaviour
 		var selectedRarity = RandomPoolUtils.DrawElementFromPool<RarityElem, Rarity>(this.random, newRarityTable);
 
 		// Get all sticker of that rarity in surface
-		var stickerss = new List<StickerDefScript>(surface.stickers);
-		stickerss.RemoveAll(s => s.rarity != selectedRarity);
+		var stickers = new List<StickerDefScript>(surface.stickers);
+		stickers.RemoveAll(s => s.rarity != selectedRarity);
 
-		if (stickerss.Count == 0)
+		if (stickers.Count == 0)
 		{
 			return null;
 		}
 
-		return stickerss[random.ListIndex(stickerss)];
+		return stickers[random.ListIndex(stickers)];
 	}
 
 	private void InitStickers(int stickerCount, SurfaceDef surfaceDef, CleanableSurface surface)
@@ -309,8 +309,8 @@ public class CoreController : MonoBehaviour
 
 		for (int f = 0; f < stickerCount; f++)
 		{
-			var stickerToInstanciate = DrawSticker(surfaceDef);
-			if (stickerToInstanciate == null) continue;
+			var stickerToInstantiate = DrawSticker(surfaceDef);
+			if (stickerToInstantiate == null) continue;
 
 			int maxTry = 300;
 			bool found = false;
@@ -335,7 +335,7 @@ public class CoreController : MonoBehaviour
 
 			var newSticker = PoolsManager.InstantiatePrefab(stickerPrefab, surface.transform);
 			newSticker.transform.position = newPos;
-			newSticker.Setup(stickerToInstanciate, surface);
+			newSticker.Setup(stickerToInstantiate, surface);
 			newSticker.gameObject.SetActive(true);
 			newSticker.onCleaned.AddListener(OnStickerFound);
 
@@ -486,9 +486,9 @@ public class CoreController : MonoBehaviour
 
 	private Vector3 GetInputWorldPos()
 	{
-		var delta = UnityEngine.Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		delta.z = 0;
-		return delta;
+		var pos = UnityEngine.Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		pos.z = 0;
+		return pos;
 	}
 
 	// Debug

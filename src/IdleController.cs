@@ -85,8 +85,8 @@ public class IdleController : MonoBehaviour
 		if (!shouldGiveRewards) return false;
 		if (!IsMinIdleDurationDone()) return false;
 
-		SavedDataTU currenRewards = GetCurrentIdleRewards();
-		return currenRewards.count > 0;
+		SavedDataTU currentRewards = GetCurrentIdleRewards();
+		return currentRewards.count > 0;
 	}
 
 	SavedDataTU GetCurrentIdleRewards()

@@ -221,11 +221,11 @@ public class UICoreGame : UIMenu
         currencyCounter.SetTargetValue(appController.GetCurrencies());
     }
 
-    private void UpdateGauge(Image gauge, CleanableSurface cleanTexture)
+    private void UpdateGauge(Image gauge, CleanableSurface surface)
     {
         var sectionPercent = 1f / appController.coreGame.CurrentLevel.sectionCount;
         var currentStart = appController.coreGame.CurrentSectionIdx * 1f / appController.coreGame.CurrentLevel.sectionCount;
-        var currentContrib = cleanTexture.CleanRatio * sectionPercent;
+        var currentContrib = surface.CleanRatio * sectionPercent;
 
         gauge.fillAmount = (currentStart + currentContrib);
     }
@@ -323,19 +323,19 @@ public class UICoreGame : UIMenu
 
     private void PopCurrency(int count, Transform origin)
     {
-        var popingCounter = PoolsManager.InstantiatePrefab(poppingCurrency, spawnCont, default(Vector3), default(Quaternion), false);
+        var poppingCounter = PoolsManager.InstantiatePrefab(poppingCurrency, spawnCont, default(Vector3), default(Quaternion), false);
         // alignement
         if (origin != null)
         {
-            UIUtils.AlignToWorldObject(origin, popingCounter.GetComponent<RectTransform>());
+            UIUtils.AlignToWorldObject(origin, poppingCounter.GetComponent<RectTransform>());
         }
         else
         {
-            popingCounter.GetComponent<RectTransform>().anchoredPosition = defaultCurrencyPopOrigin.anchoredPosition;
+            poppingCounter.GetComponent<RectTransform>().anchoredPosition = defaultCurrencyPopOrigin.anchoredPosition;
         }
 
-        popingCounter.Init(count);
-        popingCounter.gameObject.SetActive(true);
+        poppingCounter.Init(count);
+        poppingCounter.gameObject.SetActive(true);
 
     }
 
@@ -354,7 +354,7 @@ public class UICoreGame : UIMenu
     #endregion
 
     #region stickers
-    private void OnNewStickerFound(StickerDefScript arg0)
+    private void OnNewStickerFound(StickerDefScript sticker)
     {
         var unlockingPopping = PoolsManager.InstantiatePrefab(buildingUnlockPoppingPrefab, spawnCont, default(Vector3), default(Quaternion), false);
         unlockingPopping.gameObject.SetActive(true);

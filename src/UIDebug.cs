@@ -125,9 +125,9 @@ public class UIDebug : MonoBehaviour
             " A/B Cohort : " + VoodooSauce.GetPlayerCohort();
     }
 
-    private void onEditBgColor(string arg0)
+    private void onEditBgColor(string hex)
     {
-        if(ColorUtility.TryParseHtmlString(arg0, out Color col))
+        if(ColorUtility.TryParseHtmlString(hex, out Color col))
         {
             camera.backgroundColor = col;
             bgColorImg.color = col;

@@ -60,8 +60,8 @@ public class UIUpgradeButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 
 		BaseLevelHandler l = levels.GetLevel(type);
 
-        bool isOn = app.IsUpgradeFree(l.type);
-		bool canUpgrade = app.CanUpgrade(l,isOn);
+        bool isFree = app.IsUpgradeFree(l.type);
+		bool canUpgrade = app.CanUpgrade(l,isFree);
 
         SavedDataTU currentCost = app.GetLevelCost(l);
 		cost.Init(currentCost.count);
@@ -77,7 +77,7 @@ public class UIUpgradeButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 			// ready and free drive the button's look; the same canUpgrade is returned so callers
 			// can react to it.
 			animator.SetBool("ready", canUpgrade);
-            animator.SetBool("free", isOn);
+            animator.SetBool("free", isFree);
         }
 
         return canUpgrade;
