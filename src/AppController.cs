@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.NetworkInformation;
 using OHM.UnityToolkit;
 using UnityEngine;
 using UnityEngine.Events;
@@ -198,9 +197,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
 
     bool Upgrade(SavedDataTUType type, bool free)
     {
-        LevelsHandler levelsHandler = CurrentLevelsHandler;
-
-        BaseLevelHandler level = levelsHandler.GetLevel(type);
+        BaseLevelHandler level = CurrentLevelsHandler.GetLevel(type);
         if (CanUpgrade(level, free))
         {
             if (!free)
@@ -342,8 +339,7 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
 
     public int GetCurrentLevel()
     {
-        int level = savedDataController.SavedData.inventory.GetCount(SavedDataTUType.PLAYER_LEVEL);
-        return level;
+        return savedDataController.SavedData.inventory.GetCount(SavedDataTUType.PLAYER_LEVEL);
     }
 
     public int GetNextLevel()
@@ -561,11 +557,10 @@ public class AppController : MonoBehaviour, IPurchaseDelegate
 
     void UpdateIdle()
     {
-        var levelsHandler = CurrentLevelsHandler;
         var idleConf = new IdleConf();
         idleConf.minIdleDurationSeconds = coreGame.def.minIdleDurationSeconds;
         idleConf.maxIdleDurationSeconds = coreGame.def.maxIdleDurationSeconds;
-        idleConf.rewardsPerMinute = levelsHandler.GetTypedLevel<UpgradableFloat>(coreGame.def.idleLevels).levelDef.value;
+        idleConf.rewardsPerMinute = CurrentLevelsHandler.GetTypedLevel<UpgradableFloat>(coreGame.def.idleLevels).levelDef.value;
         idleController.SetConf(idleConf);
     }
 

@@ -183,7 +183,7 @@ public class UICoreGame : UIMenu
             rewardsPopup.ShowWithRewards(toGive.count,idleRewardLocKey, () => {
                 inReward = false;
                 appController.idleController.ApplyPendingIdleRewards();
-            }, appController.CanDoubleIdle() ? appController.DoubleIdleRewards : (System.Action<System.Action<bool>>)null);
+            }, appController.CanDoubleIdle() ? appController.DoubleIdleRewards : null);
             rewardsPopup.ShowCrossPromo();
         }
 
@@ -232,7 +232,7 @@ public class UICoreGame : UIMenu
 
     private void UpdateLevelUp()
     {
-        var ready = appController.CanLevelUp(); ;
+        var ready = appController.CanLevelUp();
         var tuto = false;
 
         if (ready && appController.PendingLevelUp == null)
@@ -275,7 +275,7 @@ public class UICoreGame : UIMenu
 
             levelCounter.SetTargetValue(appController.GetPlayerLevel() + 1);
 
-        }, appController.CanDoubleLevel() ? appController.DoubleLevelUp : (System.Action<System.Action<bool>>)null);
+        }, appController.CanDoubleLevel() ? appController.DoubleLevelUp : null);
     }
 
     private void OnLevelChanged()
@@ -448,12 +448,12 @@ public class UICoreGame : UIMenu
 
     public void InitVibrate()
     {
-        vibrationToggle.isOn = UniqueInstance<AppSettings>.Instance.VibrationsEnabled;
+        vibrationToggle.isOn = AppSettings.Instance.VibrationsEnabled;
     }
 
     public void ToggleVibrate(bool on)
     {
-        UniqueInstance<AppSettings>.Instance.VibrationsEnabled = on;
+        AppSettings.Instance.VibrationsEnabled = on;
     }
 
     #endregion

@@ -5,7 +5,6 @@
  * only set after Setup has run.
  */
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Purchasing;
 
 
@@ -21,10 +20,6 @@ public class UIIAPPopup : UIMenu
 	/// </summary>
 	bool registered;
 
-	public UIIAPPopup()
-	{
-	}
-
 	void onIapSuccess()
     {
         waitingText.gameObject.SetActive(false);
@@ -39,8 +34,8 @@ public class UIIAPPopup : UIMenu
 
         if (!registered)
         {
-            appController.onIapFailed.AddListener(new UnityAction<PurchaseFailureReason>(onIapFailed));
-            appController.onIapSuccess.AddListener(new UnityAction(onIapSuccess));
+            appController.onIapFailed.AddListener(onIapFailed);
+            appController.onIapSuccess.AddListener(onIapSuccess);
             registered = true;
         }
 

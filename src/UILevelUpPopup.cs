@@ -39,10 +39,6 @@ public class UILevelUpPopup : UIRewardsPopup
     [SerializeField] SurfaceDef nextSurface;
     [SerializeField] TextWrapper newDestinationName;
 
-    public UILevelUpPopup()
-    {
-    }
-
     public override void OnSetup()
     {
         base.OnSetup();

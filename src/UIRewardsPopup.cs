@@ -32,10 +32,6 @@ public class UIRewardsPopup : UIMenu
     bool collected;
     GameObject lastCoins;
 
-    public UIRewardsPopup()
-    {
-    }
-
     public virtual void ShowWithRewards(int currencyWon, string reasonMessage, System.Action collectCallback, Action<Action<bool>> doubleCallback)
     {
         this.collectCallback = collectCallback;
@@ -59,7 +55,7 @@ public class UIRewardsPopup : UIMenu
 
         if (reasonTxt != null)
         {
-            reasonTxt.text = UniqueInstance<LocalizationManager>.Instance.Localize(reasonMessage);
+            reasonTxt.text = LocalizationManager.Instance.Localize(reasonMessage);
         }
 
         // Without a double callback there is no double option at all.

@@ -3,7 +3,6 @@
  * set up before Start shows the core game and before the IAP popup can open.
  */
 using UnityEngine;
-using UnityEngine.Events;
 
 public class UIRootController : MonoBehaviour
 {
@@ -18,7 +17,7 @@ public class UIRootController : MonoBehaviour
 
 	private void Start()
 	{
-		appController.onIapStarted.AddListener(new UnityAction(onIapStarted));
+		appController.onIapStarted.AddListener(onIapStarted);
 		if (coreGame != null)
 		{
 			coreGame.Show();

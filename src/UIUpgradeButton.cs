@@ -5,6 +5,7 @@
  * presses are forwarded to onDown and onUp.
  */
 using OHM.UnityToolkit;
+using OHM.UnityToolkit.Localization;
 using OHM.UnityToolkit.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -70,7 +71,7 @@ public class UIUpgradeButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		float currentValue = (l as LevelHandler<UpgradableFloat>).levelDef.value;
 
 		// The localized format takes the level's float value as its first argument.
-		value.text = string.Format(UniqueInstance<OHM.UnityToolkit.Localization.LocalizationManager>.Instance.Localize(format), currentValue);
+		value.text = string.Format(LocalizationManager.Instance.Localize(format), currentValue);
 
 		if (animator != null)
 		{
