@@ -63,7 +63,7 @@ public class Cleaner : MonoBehaviour
             visual.transform.localScale = new Vector2(width / PPU, height / PPU);
         }
 
-        maxDelta = width * 0.5f / PPU;
+        maxDelta = width * maxDeltaRatio / PPU;
 
         var shape = part.shape;
         shape.scale = new Vector3(width / PPU, height / PPU, 1f);

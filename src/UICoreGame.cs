@@ -339,7 +339,7 @@ public class UICoreGame : UIMenu
 
     }
 
-    #region BUtton Events
+    #region Button Events
 
     public void ShowLeaderboard()
     {
