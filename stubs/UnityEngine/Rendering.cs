@@ -137,7 +137,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
 
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
